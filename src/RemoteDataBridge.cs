@@ -38,8 +38,7 @@ namespace RemoteDataAccess
             Set_Appserver(g_valueA, g_valueB);
             // A return of 1 is taken as a failed login and raised as a COM error carrying the
             // service's text. ProgramLogin turns communication and timeout failures into a return
-            // of 0, so those do not throw here and the retried call runs on the new channel
-            // anyway.
+            // of 1 too, so the retried call does not run without a login.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
         }
@@ -60,8 +59,9 @@ namespace RemoteDataAccess
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // Each call builds a new channel and replaces the field. After this, every operation
-            // and Dispose use only the newest channel.
+            // Each call aborts the previous channel, builds a new one and replaces the field. After
+            // this, every operation and Dispose use only the newest channel.
+            if (com != null) ((IClientChannel)com).Abort();
             com = new ServiceWrapper<ServiceReference.IRemoteDataService>(valueA, valueB).Channel;
         }
 
@@ -75,13 +75,25 @@ namespace RemoteDataAccess
             if (com != null)
             {
                 IClientChannel channel = (IClientChannel)com;
-                // Close on a faulted WCF channel throws, so a faulted channel is aborted instead.
+                // Close on a faulted WCF channel throws, so a faulted channel is aborted instead,
+                // as is one whose Close fails.
                 if (channel.State == CommunicationState.Faulted)
                 {
                     channel.Abort();
                     return;
                 }
-                channel.Close();
+                try
+                {
+                    channel.Close();
+                }
+                catch (CommunicationException)
+                {
+                    channel.Abort();
+                }
+                catch (TimeoutException)
+                {
+                    channel.Abort();
+                }
             }
         }
 
@@ -336,13 +348,13 @@ namespace RemoteDataAccess
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException ex)
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {
