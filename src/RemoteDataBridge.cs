@@ -11,7 +11,7 @@ namespace RemoteDataAccess
     public interface IRemoteDataBridge
     {
         
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
         int ProgramLogin(object p_data_in,  out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();
@@ -35,7 +35,7 @@ namespace RemoteDataAccess
             // Replays the last connection values and login payload kept by Set_Appserver and
             // ProgramLogin, so a reconnect logs in as the earlier session did. If ProgramLogin was
             // never called, g_data_in is still null and that null is what gets sent.
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             // A return of 1 is taken as a failed login and raised as a COM error carrying the
             // service's text. ProgramLogin turns communication and timeout failures into a return
             // of 1 too, so the retried call does not run without a login.
@@ -51,18 +51,18 @@ namespace RemoteDataAccess
 
         string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
 
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
             // Each call aborts the previous channel, builds a new one and replaces the field. After
             // this, every operation and Dispose use only the newest channel.
             if (com != null) ((IClientChannel)com).Abort();
-            com = new ServiceWrapper<ServiceReference.IRemoteDataService>(valueA, valueB).Channel;
+            com = new ServiceWrapper<ServiceReference.IRemoteDataService>(host, port).Channel;
         }
 
         void OnChannelFaulted(object sender, EventArgs e)
