@@ -142,7 +142,7 @@ namespace RemoteDataAccess
             if (Params is System.DBNull) Params = "";
 
             object[] obj_Params;
-            if ((Params is object[]) && !(Params is System.DBNull))
+            if (Params is object[])
                 obj_Params = (object[])Params;
             else
             {
@@ -479,8 +479,7 @@ namespace RemoteDataAccess
                 // The cast is inside the try, so a non-array argument comes back as a COMException
                 // with the InvalidCastException type name.
                 object[] dataIN = (object[])pDataIN;
-                int retorno = com.GenerarRMT(dataIN);
-                return retorno;
+                return com.GenerarRMT(dataIN);
             }
             catch (FaultException ex)
             {

@@ -18,7 +18,6 @@ namespace RemoteDataService
         static readonly Dictionary<string, string> LastCommands = new Dictionary<string, string>();
         static readonly Dictionary<string, int> Logins = new Dictionary<string, int>();
         static object company;
-        static string exitProgram;
 
         public static ServiceHost Open(int port)
         {
@@ -119,8 +118,7 @@ namespace RemoteDataService
 
         public void ActualizarSalidas(string pStCodProg)
         {
-            exitProgram = pStCodProg;
-            Console.WriteLine("Exits updated for program " + exitProgram);
+            Console.WriteLine("Exits updated for program " + pStCodProg);
         }
 
         public void BuscarPathProgramaArreglo(object[] pArrPrograma, string pStParams, string pStTipUsua, string pStCodUsua, out object[] pDataOUT)
